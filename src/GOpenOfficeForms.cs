@@ -102,7 +102,7 @@ namespace Telvovio.Support.DocumentEngine {
 			out GCertificate Certificate,
 			out GSecServiceCommon.XmlSignMethodEnum SignatureMethod) {
 			Certificate = null;
-			SignatureMethod = GSecServiceCommon.XmlSignMethodEnum.SignMethodUnknown;
+			SignatureMethod = GSecServiceCommon.XmlSignMethodEnum.SmUnknown;
             return false;
 		}
 		#region Properties

@@ -398,7 +398,7 @@ namespace Telvovio.Support.DocumentEngine
         public bool VerifySign(int versionindex, out Security.Service.GCertificate Certificate, out Security.Service.GSecServiceCommon.XmlSignMethodEnum SignatureMethod)
         {
             Certificate = null;
-            SignatureMethod = Security.Service.GSecServiceCommon.XmlSignMethodEnum.UNKNOWN;
+            SignatureMethod = Security.Service.GSecServiceCommon.XmlSignMethodEnum.SmUnknown;
 
             return false;
         }
