@@ -71,6 +71,7 @@ namespace Telvovio.Support.DocumentEngine
 				using (MemoryStream ms = GIoSupport.UnzipStream(SourceStream, ref m_sZippedFileName))
 				{
 					//unziping
+					m_bIsSourceZipped = true;
 
 
 					xmldoc = new XmlDocument();

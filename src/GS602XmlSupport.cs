@@ -147,9 +147,6 @@ namespace Telvovio.Support.DocumentEngine {
 			}
 			if(sheetNode == null) {
 				sheetNode = SelectSubnode(FormRootNode, "./fm:formparams/fm:model/fm:instance", this.m_oS602XmlNamespaceManager);
-			}
-			if(sheetNode == null) {
-				sheetNode = SelectSubnode(FormRootNode, "./fm:formparams/fm:model/fm:instance", this.m_oS602XmlNamespaceManager);
 				if(sheetNode != null) {
 					//find root
 						foreach(XmlNode singleChildNode in sheetNode.ChildNodes) {

@@ -310,13 +310,13 @@ namespace Telvovio.Support.DocumentEngine
         public string GetLastValue(string name)
         {
             // The name must be "row;col"; any other count of parts returns null, and parts that
-            // are not numbers in the Int16 range throw.
+            // are not numbers in the Int32 range throw.
             string[] arSplit = name.Split(';');
             
             if (arSplit.Length == 2)
             {
-                int row = Convert.ToInt16(arSplit[0]);
-                int col = Convert.ToInt16(arSplit[1]);
+                int row = Convert.ToInt32(arSplit[0]);
+                int col = Convert.ToInt32(arSplit[1]);
                 return GetValueLocal(row, col);
             }
             

@@ -91,9 +91,10 @@ namespace Telvovio.Support.DocumentEngine {
 				return false;
 			}
 
-			if (results.Errors.Count > 0) {
+			if (results.Errors.HasErrors) {
 				string[] klines = m_sClassSource.Split( new string[] {C_EOL} , StringSplitOptions.None);
 				for (int x = 0; x<results.Errors.Count; x++) {
+					if (results.Errors[x].IsWarning) { continue; }
 					sResult += "[chyba na pozici :" + results.Errors[x].Column.ToString() + "] " + 
 						results.Errors[x].ErrorText + C_EOL;
 					sResult += ("        (" + klines[results.Errors[x].Line -1] +  ")" + C_EOL);

@@ -133,9 +133,9 @@ namespace Telvovio.Support.DocumentEngine
         {
             string returner = string.Empty;
             XmlNode oNode = GXmlSupportMain.GetXmlNodeByPath(m_oDocument, name, mo_NamespaceMgr, '/');
-            // Only nodes without children give a value, so an element holding a text child yields
-            // an empty string, and so do unmatched paths.
-            if (oNode != null && oNode.ChildNodes.Count == 0)
+            // Only nodes without child elements give a value; a node holding elements yields an
+            // empty string, and so do unmatched paths.
+            if (oNode != null && oNode.SelectSingleNode("*") == null)
                 returner = oNode.InnerText;
 
             return returner;
