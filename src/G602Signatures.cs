@@ -7,9 +7,10 @@ using System.Security.Cryptography.Xml;
 namespace Telvovio.Support.DocumentEngine {
 	public class G602Signatures {
 		public static bool VerifyItem(GVersionItem item) {
-			SignedXml signedXml = new SignedXml();
+			if (item.SignatureRoot["SignedInfo", SignedXml.XmlDsigNamespaceUrl] == null) { return false; }
+			SignedXml signedXml = new SignedXml(item.SignatureRoot.OwnerDocument);
 			signedXml.LoadXml((XmlElement)item.SignatureRoot);
-			return signedXml.CheckSignature();
+			return G602XmlForms.CheckSignatureWithCertificate(signedXml);
 		}
 		
 		public static void SignDocument(ref XmlDocument xmlDoc) {

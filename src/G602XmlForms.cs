@@ -325,9 +325,9 @@ namespace Telvovio.Support.DocumentEngine
 			if (versionindex >= 0 && versionindex < VersionItemList.Count)
 			{
 				GVersionItem verItem = VersionItemList[versionindex];
-				if (verItem != null)
+				if (verItem != null && verItem.SignatureRoot["SignedInfo", SignedXml.XmlDsigNamespaceUrl] != null)
 				{
-					SignedXml signedXml = new SignedXml();
+					SignedXml signedXml = new SignedXml(XmlForm);
 					signedXml.LoadXml((XmlElement)(verItem.SignatureRoot));
 					Result = CheckSignatureWithCertificate(signedXml);
 				}
@@ -335,7 +335,7 @@ namespace Telvovio.Support.DocumentEngine
 			return Result;
 		}
 
-		private static bool CheckSignatureWithCertificate(SignedXml signedXml)
+		internal static bool CheckSignatureWithCertificate(SignedXml signedXml)
 		{
 			if (signedXml.KeyInfo == null)
 			{

@@ -134,9 +134,9 @@ namespace Telvovio.Support.DocumentEngine
             }
             else
             {
-                // Unlike the mapping item lookup, this matches only DBNull, so calling params
-                // stored with an empty DestItem are not removed for a table-level item.
+                // As in the mapping item lookup, DBNull is tried first, then an empty DestItem.
                 rows = ds.CallingMethodParams.Select("DestTable='" + aDestTable + "' and DestItem IS NULL");
+                if (rows.Length == 0) { GMainDataSetRutines.DeleteAllCallingParamsOnlyForTable(ds, aDestTable); }
             }
             if (rows != null)
             {
@@ -320,9 +320,10 @@ namespace Telvovio.Support.DocumentEngine
         public static void AddNewCallingMethodParams(GMainDataset ds, string ItemTable, string Item, string sMethodName)
         {
             // Arguments are passed as (Item, ItemTable) to match DeleteAllCallingParams(ds,
-            // SelectedItem, SelectedItemTable). With an empty Item every calling param of the
-            // table is cleared, not only the table-level ones.
-            GMainDataSetRutines.DeleteAllCallingParams(ds, Item, ItemTable);
+            // SelectedItem, SelectedItemTable). With an empty Item only the table-level calling
+            // params are cleared.
+            if (GMainDataSetRutines.IsNotNull(Item)) { GMainDataSetRutines.DeleteAllCallingParams(ds, Item, ItemTable); }
+            else { GMainDataSetRutines.DeleteAllCallingParamsOnlyForTable(ds, ItemTable); }
             foreach (DataRow r in ds.MethodsDefParams.Select("MethodName='" + sMethodName + "'"))
             {
                 // One calling param per defined parameter of the method; only ParamName is filled,

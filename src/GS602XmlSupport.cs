@@ -110,17 +110,18 @@ namespace Telvovio.Support.DocumentEngine {
 			for(int counter= CurrentNode.ChildNodes.Count - 1;counter >=0 ; counter--) {
 				if((CurrentNode.ChildNodes[counter].Name == "dsig:Object"||
 					CurrentNode.ChildNodes[counter].Name == "Object") ) {
+					string foDataRootPath = "";
 					if(foDataRootName.Trim().Length == 0) {
-						foDataRootName = "/d:root";
+						foDataRootPath = "/d:root";
 					}
 					else if(foDataRootName.Trim().StartsWith("#")) {
-						foDataRootName = "/d:root";
+						foDataRootPath = "/d:root";
 					}
 					else {
-						foDataRootName = "/" + foDataRootName;
+						foDataRootPath = "/" + foDataRootName;
 					}
 					retVal.FilledDataNode = SelectSubnode(CurrentNode.ChildNodes[counter],
-						foDataRootName , this.m_oS602XmlNamespaceManager);
+						foDataRootPath , this.m_oS602XmlNamespaceManager);
 
 				}
 				if(retVal.FilledDataNode != null) {
@@ -163,6 +164,7 @@ namespace Telvovio.Support.DocumentEngine {
 							}
 							if((foNodeName.Length > 0)&&(foNodeName.Trim().ToUpper() == "ROOT")) {
 								retNode = singleChildNode;
+								customxmlnode = singleChildNode;
 								break;
 							}
 						}					

@@ -187,9 +187,10 @@ namespace Telvovio.Support.DocumentEngine
                 {
                     foreach (XmlNode xnode in tmpnode.ChildNodes)
                     {
-                        if (xnode.Name.Substring(0, 2) == "d:")
+                        if (xnode.Name.StartsWith("d:"))
                         {
                             node = xnode;
+                            customxmlnode = xnode;
                             break;
                         }
                     }

@@ -77,7 +77,7 @@ namespace Telvovio.Support.DocumentEngine {
 		public bool Compile(ref string sResult) {
 			sResult = "";
 			
-			m_sClassSource += C_SRC_SUFIX;
+			string sClassSource = m_sClassSource + C_SRC_SUFIX;
 
 			CSharpCodeProvider provider = new CSharpCodeProvider();
 			CompilerParameters parameters = new CompilerParameters();
@@ -85,19 +85,21 @@ namespace Telvovio.Support.DocumentEngine {
 			parameters.GenerateInMemory = true;
 			
 			CompilerResults results = 
-				provider.CompileAssemblyFromSource(parameters, m_sClassSource);
+				provider.CompileAssemblyFromSource(parameters, sClassSource);
 			if (results == null) {
 				sResult = "Compilation error !";
 				return false;
 			}
 
 			if (results.Errors.HasErrors) {
-				string[] klines = m_sClassSource.Split( new string[] {C_EOL} , StringSplitOptions.None);
+				string[] klines = sClassSource.Split( new string[] {C_EOL} , StringSplitOptions.None);
 				for (int x = 0; x<results.Errors.Count; x++) {
 					if (results.Errors[x].IsWarning) { continue; }
 					sResult += "[chyba na pozici :" + results.Errors[x].Column.ToString() + "] " + 
 						results.Errors[x].ErrorText + C_EOL;
-					sResult += ("        (" + klines[results.Errors[x].Line -1] +  ")" + C_EOL);
+					if (results.Errors[x].Line > 0) {
+						sResult += ("        (" + klines[results.Errors[x].Line -1] +  ")" + C_EOL);
+					}
 				}
 				return false;
 			}
@@ -129,6 +131,7 @@ namespace Telvovio.Support.DocumentEngine {
 			m_sClassSource += "} catch (Exception exception){return exception;}}\r\n"; 			
 
 			m_oMethodNames.Add(m_oMethodNames.Count, name);
+			m_oAssembly = null;
 		}
 
 		public void AddMethod(string name, GParametersSet parameters, string sourcecode, GParameter returntype) {
@@ -150,6 +153,7 @@ namespace Telvovio.Support.DocumentEngine {
 			m_sClassSource += "} catch (Exception exception){throw exception;}}\r\n";
 
 			m_oMethodNames.Add(m_oMethodNames.Count, name);
+			m_oAssembly = null;
 
 		}
 
@@ -165,6 +169,9 @@ namespace Telvovio.Support.DocumentEngine {
 				if (!IsCompiled) { 
 					if (Compile(ref s)) {
 						returnobject = m_oClasstype.GetMethod(name).Invoke(m_oClassinstance, inparams);
+					}
+					else {
+						returnobject = new Exception(s);
 					}
 				}
 				else { 

@@ -27,6 +27,9 @@ public class CompilerTests
         Assert.Equal(42, oResult);
         Assert.False(oCompiler.Execute("Number", new[] { "x" }, ref oResult));
         Assert.IsType<System.FormatException>(oResult);
+        // a method added after compiling is compiled in on its first call
+        oCompiler.AddMethod("Twice", Params(new GParameter("a", GSsCompiler.GParamType.Int32, false)), "return a * 2;");
+        Assert.Equal(8, oCompiler.Execute("Twice", new object[] { 4 }));
     }
 
     [Fact]
@@ -38,6 +41,9 @@ public class CompilerTests
         Assert.False(oCompiler.Compile(ref sResult));
         Assert.Contains("[chyba na pozici :8]", sResult);
         Assert.Contains("(return y;)", sResult);
-        Assert.Null(oCompiler.Execute("Bad", new object[0]));
+        // Execute compiles again and hands the same errors back as an exception
+        Assert.Equal(sResult, ((System.Exception)oCompiler.Execute("Bad", new object[0])).Message);
+        object oResult = null;
+        Assert.False(oCompiler.Execute("Bad", new string[0], ref oResult));
     }
 }

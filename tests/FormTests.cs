@@ -38,6 +38,9 @@ public class FormTests
             Assert.Equal("F-100", oZipped.FormID);
             Assert.Equal("Eva", oZipped.GetValue(0, "d:name"));
         }
+        // an Object without data after the nested version does not hide the filled data
+        string sXml = File.ReadAllText("data/form1.fo").Replace("\n</dsig:Signature>", "<dsig:Object/></dsig:Signature>");
+        Assert.Equal("Eva", new G602XmlForms(new MemoryStream(Encoding.UTF8.GetBytes(sXml)), "").GetValue(0, "d:name"));
     }
 
     [Fact]
@@ -105,6 +108,7 @@ public class FormTests
     public void SetValueRefusesUnknownNameAndCreatesMissingFilledData()
     {
         G602XmlForms oForm = new G602XmlForms(new MemoryStream(Encoding.UTF8.GetBytes(C_TEMPLATE_ONLY)), "");
+        Assert.Equal("d:root", oForm.VersionItemList[0].DefaultInitialDataNode.Name);
         oForm.SetValue(0, "d:other", "x");
         Assert.Null(oForm.GetValueNode(0, "d:other"));
         Assert.Null(oForm.VersionItemList[0].FilledDataNode);

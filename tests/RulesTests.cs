@@ -37,6 +37,9 @@ public class RulesTests
         GMainDataSetRutines.DeleteMethodsDefParamsRow(oRules, "Sum", "Parameter0");
         Assert.Equal(1, oRules.MethodsDefParams.Rows.Count);
         Assert.Equal(1, oRules.CallingMethodParams.Rows.Count);
+        // a table-level call leaves the item-level calling params alone
+        GMainDataSetRutines.AddNewCallingMethodParams(oRules, "Orders", "", "Sum");
+        Assert.Equal(2, oRules.CallingMethodParams.Rows.Count);
 
         GMainDataSetRutines.AddOrSetMappingItem(oRules, "Lines", "", "Sum", "", "", "");
         Assert.True(GMainDataSetRutines.DeleteAllMapingItemsOnlyForTable(oRules, "Lines", true));

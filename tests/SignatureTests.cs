@@ -15,6 +15,19 @@ public class SignatureTests
         return new G602XmlForms(new MemoryStream(Encoding.UTF8.GetBytes(xml)), "");
     }
 
+    // Adds the signer's certificate to the user's trusted roots while the action runs.
+    private static void Trusted(string file, System.Action action)
+    {
+        XmlDocument oDocument = new XmlDocument();
+        oDocument.Load(file);
+        X509Certificate2 oSigner = new X509Certificate2(System.Convert.FromBase64String(oDocument.GetElementsByTagName("X509Certificate", SignedXml.XmlDsigNamespaceUrl)[0].InnerText));
+        X509Store oStore = new X509Store(StoreName.Root, StoreLocation.CurrentUser);
+        oStore.Open(OpenFlags.ReadWrite);
+        oStore.Add(oSigner);
+        try { action(); }
+        finally { oStore.Remove(oSigner); oStore.Close(); }
+    }
+
     [Fact]
     public void VerifiesSignedFormAndRefusesChangedData()
     {
@@ -23,18 +36,37 @@ public class SignatureTests
         GCertificate oCertificate;
         GCertificate[] arCertificates;
         GSecServiceCommon.XmlSignMethodEnum eMethod;
-        Assert.True(oForm.VerifySign(0, out oCertificate, out eMethod));
-        Assert.Equal(GSecServiceCommon.XmlSignMethodEnum.SmRsaSha256, eMethod);
-        Assert.Equal("Test Signer", oCertificate.Certificate.GetNameInfo(X509NameType.SimpleName, false));
-        Assert.True(oForm.VerifySign(0, out arCertificates, out eMethod));
-        Assert.Equal(oCertificate.Certificate.Thumbprint, arCertificates[0].Certificate.Thumbprint);
-        Assert.True(G602Signatures.VerifyItem(oForm.VersionItemList[0]));
-        // the self-signed certificate is not trusted, so the chain check refuses it
+        // a certificate that chains to no trusted root is refused by every check
+        Assert.False(oForm.VerifySign(0, out oCertificate, out eMethod));
+        Assert.False(G602Signatures.VerifyItem(oForm.VersionItemList[0]));
         Assert.False(oForm.VerifySign(0));
 
-        G602XmlForms oChanged = Load(sXml.Replace("<d:sum>120</d:sum>", "<d:sum>121</d:sum>"));
-        Assert.False(oChanged.VerifySign(0, out oCertificate, out eMethod));
-        Assert.False(G602Signatures.VerifyItem(oChanged.VersionItemList[0]));
+        Trusted("data/signed.fo", () =>
+        {
+            Assert.True(oForm.VerifySign(0, out oCertificate, out eMethod));
+            Assert.Equal(GSecServiceCommon.XmlSignMethodEnum.SmRsaSha256, eMethod);
+            Assert.Equal("Test Signer", oCertificate.Certificate.GetNameInfo(X509NameType.SimpleName, false));
+            Assert.True(oForm.VerifySign(0, out arCertificates, out eMethod));
+            Assert.Equal(oCertificate.Certificate.Thumbprint, arCertificates[0].Certificate.Thumbprint);
+            Assert.True(G602Signatures.VerifyItem(oForm.VersionItemList[0]));
+            Assert.True(oForm.VerifySign(0));
+
+            G602XmlForms oChanged = Load(sXml.Replace("<d:sum>120</d:sum>", "<d:sum>121</d:sum>"));
+            Assert.False(oChanged.VerifySign(0, out oCertificate, out eMethod));
+            Assert.False(G602Signatures.VerifyItem(oChanged.VersionItemList[0]));
+            Assert.False(oChanged.VerifySign(0));
+        });
+    }
+
+    [Fact]
+    public void VerifiesEnvelopedSignatureWithEmptyUri()
+    {
+        G602XmlForms oForm = new G602XmlForms("data/enveloped.fo");
+        Trusted("data/enveloped.fo", () =>
+        {
+            Assert.True(oForm.VerifySign(0));
+            Assert.True(G602Signatures.VerifyItem(oForm.VersionItemList[0]));
+        });
     }
 
     [Fact]
@@ -51,6 +83,8 @@ public class SignatureTests
         Assert.False(oUnsigned.VerifySign(0, out oCertificate, out eMethod));
         Assert.Equal(GSecServiceCommon.XmlSignMethodEnum.SmUnknown, eMethod);
         Assert.Null(oCertificate);
+        Assert.False(oUnsigned.VerifySign(0));
+        Assert.False(G602Signatures.VerifyItem(oUnsigned.VersionItemList[0]));
     }
 
     [Fact]

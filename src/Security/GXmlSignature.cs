@@ -6,8 +6,8 @@ using System.Xml;
 namespace Telvovio.Security.Service
 {
     /// <summary>
-    /// Verifies an XML signature against the X509 certificates in its KeyInfo. Only the signature
-    /// value and references are checked; judging the certificate is left to the caller.
+    /// Verifies an XML signature against the X509 certificates in its KeyInfo. A certificate
+    /// counts only when its chain builds to a trusted root, as SignedXml checks it.
     /// </summary>
     public class GXmlSignature
     {
@@ -53,7 +53,7 @@ namespace Telvovio.Security.Service
                 {
                     X509Certificate2 oCertificate2 = new X509Certificate2(oCertificate);
                     oCertificates.Add(new GCertificate(oCertificate2));
-                    bResult = bResult || oSignedXml.CheckSignature(oCertificate2, true);
+                    bResult = bResult || oSignedXml.CheckSignature(oCertificate2, false);
                 }
             }
             Certificates = oCertificates.ToArray();
