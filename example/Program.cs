@@ -1,6 +1,5 @@
 using System;
 using Telvovio.Security.Service;
-using Telvovio.Support.DocumentEngine;
 
 namespace Telvovio.Support.DocumentEngine.Example
 {

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
@@ -16,11 +17,11 @@ public class SignatureTests
     }
 
     // Adds the signer's certificate to the user's trusted roots while the action runs.
-    private static void Trusted(string file, System.Action action)
+    private static void Trusted(string file, Action action)
     {
         XmlDocument oDocument = new XmlDocument();
         oDocument.Load(file);
-        X509Certificate2 oSigner = new X509Certificate2(System.Convert.FromBase64String(oDocument.GetElementsByTagName("X509Certificate", SignedXml.XmlDsigNamespaceUrl)[0].InnerText));
+        X509Certificate2 oSigner = new X509Certificate2(Convert.FromBase64String(oDocument.GetElementsByTagName("X509Certificate", SignedXml.XmlDsigNamespaceUrl)[0].InnerText));
         X509Store oStore = new X509Store(StoreName.Root, StoreLocation.CurrentUser);
         oStore.Open(OpenFlags.ReadWrite);
         oStore.Add(oSigner);
