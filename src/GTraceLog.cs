@@ -1,6 +1,6 @@
 namespace Telvovio.Support.DocumentEngine {
 	/// <summary>
-	/// Summary description for GSsTraceLog.
+	/// Summary description for GTraceLog.
 	/// </summary>
 	public class GTraceLog {
 		public enum TraceType {

@@ -34,14 +34,7 @@ namespace Telvovio.Support.DocumentEngine.Properties {
         
         /// <summary>
         ///   Felülbírálja a jelenlegi szál CurrentUICulture tulajdonságát az összes
-        ///   erőforrás-hozzárendelés kereséséhez az aktuális szál kultúrájának erőforrásaként használandó,
-        ///   a aktuális szál kultúrájának erőforrásaként használandó,
-        ///   az aktuális szál kultúrájának erőforrásaként használandó,
-        ///   az aktuális szál kultúrájának erőforrásaként használandó,
-        ///   az aktuális szál kultúrájának erőforrásaként használandó,
-        ///   az aktuális szál kultúrájának erőforrásaként használandó,
-        ///   az aktuális 
-        ///   szál kultúrájának erőforrásaként használandó.
+        ///   erőforrás-hozzárendelés kereséséhez az aktuális szál kultúrájának erőforrásaként használandó.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
         internal static global::System.Globalization.CultureInfo Culture {
