@@ -154,14 +154,7 @@ namespace Telvovio.Support.DocumentEngine
 
 		public XmlNode GetValueNode(int versionindex, string name)
 		{
-			XmlNode Result = m_oXSupport.GetValueNode(versionindex, name);
-			if (Result == null)
-			{
-				return null;
-			}
-
-
-			return Result;
+			return m_oXSupport.GetValueNode(versionindex, name);
 		}
 		public string GetValue(int versionindex, string itemname)
 		{

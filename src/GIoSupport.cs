@@ -28,7 +28,7 @@ namespace Telvovio.Support.DocumentEngine
             oStream.Seek(0, SeekOrigin.Begin);
             int iRead = oStream.Read(arHeader, 0, arHeader.Length);
             oStream.Seek(0, SeekOrigin.Begin);
-            return iRead == 4 && arHeader[0] == 'P' && arHeader[1] == 'K' && arHeader[2] == 3 && arHeader[3] == 4;
+            return iRead == arHeader.Length && arHeader[0] == 'P' && arHeader[1] == 'K' && arHeader[2] == 3 && arHeader[3] == 4;
         }
 
         public static MemoryStream UnzipStream(Stream oStream, ref string sEntryName)

@@ -338,7 +338,7 @@ namespace Telvovio.Support.DocumentEngine {
 						OutDictionary.Add(OutDictionary.Count, CurrentNode.InnerText);
 					}
 					else {
-						OutDictionary.Add(OutDictionary.Count, (string)null);
+						OutDictionary.Add(OutDictionary.Count, null);
 					}
 				}
 			}
